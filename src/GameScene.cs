@@ -13,6 +13,8 @@ public class GameScene : PBase
     protected override void SuperAwake()
     {
         base.SuperAwake();
+        GameArchives.Init();
+        AdsManager.InitAdsManager();
         GameArchives.sSpriteRenderer = WJUtils.FindComponent<SpriteRenderer>(Camera.main.gameObject, "sp_bg");
     }
 

@@ -58,7 +58,7 @@ public class HomePanel : EffectWidget
              render.ED_CloseHomePanel = OnClickStartGame;
              render.StartGameType = 1;
              render.mMapTemplate = mMapTemplate;
-             render.OnHomePanelInit();
+             render.OnHomePanelInit(false);
          }, PanelManager.CloseType.CutScreen, 0.9f, Ease.InOutSine, null, 0f);
 
         // Moved to the front after MapBuilder is created, so the home panel stays drawn above the

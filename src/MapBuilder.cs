@@ -259,6 +259,7 @@ public class MapBuilder : EffectWidget
         die.ED_OnGameOver += GameOver;
 
         Camera_GameCamera = Camera.main;
+        InstantiateBoss();
     }
 
     /// <summary>

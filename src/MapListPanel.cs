@@ -84,6 +84,8 @@ public class MapListPanel : EffectWidget
 			{
 				image.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, lis_BossTemplate[i].NoIconName);
 			}
+			string bossKey = lis_BossTemplate[i].key;
+			rectTransform2.GetComponent<Button>().onClick.AddListener(() => SelectBoss(bossKey));
 			lis_BossButton.Add(rectTransform2);
 		}
 	}
