@@ -72,9 +72,9 @@ public sealed class TestGame : IDisposable
             kv.Key.SetValue(null, kv.Value is System.Collections.ICollection && !(kv.Value is Array) ? Activator.CreateInstance(kv.Value.GetType()) : kv.Value);
     }
 
-    static string FindRepo()
+    static string FindRepo([System.Runtime.CompilerServices.CallerFilePath] string source = "")
     {
-        for (string d = AppContext.BaseDirectory; d != null; d = Path.GetDirectoryName(d))
+        for (string d = Path.GetDirectoryName(source); d != null; d = Path.GetDirectoryName(d))
             if (Directory.Exists(Path.Combine(d, "ProjectSettings")) && Directory.Exists(Path.Combine(d, "Assets"))) return d;
         throw new DirectoryNotFoundException("repository root");
     }
