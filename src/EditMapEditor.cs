@@ -275,11 +275,12 @@ public class EditMapEditor : EffectWidget
     }
 	void OnClickSelectBoss(string tempkey)
 	{
-		// An unknown key sets the selection to null and returns, leaving the old model in place.
-		mSelect_Boss = BossTemplate.Tem (tempkey);
-		if (mSelect_Boss == null) {
+		// An unknown key changes nothing: the selection and its model stay.
+		BossTemplate temp = BossTemplate.Tem (tempkey);
+		if (temp == null) {
 			return;
 		}
+		mSelect_Boss = temp;
 		if (this.Obj_BossModel != null) {
 			GameObject.Destroy (this.Obj_BossModel);
 		}

@@ -12,6 +12,8 @@ public class EditScene : MonoBehaviour
 
     private void Start()
     {
+        // The preview's MapBuilder reads the saved boss choice, as in GameScene.
+        GameArchives.Init();
         List<MapTemplate> listmap = MapTemplate.Lis();
         RectTransform left = WJUtils.FindComponent<RectTransform>(gameObject, "Content");
         for (int i = 0; i < listmap.Count; i++)
