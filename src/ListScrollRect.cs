@@ -5,6 +5,9 @@ using UnityEngine;
 /// <summary>
 /// List view on a scroll content: one item per data index, laid out in a grid that fits the
 /// content's width, rows from the top down. Groups are not supported.
+/// The content works as a Unity scroll content pinned to the top of its viewport: at an
+/// anchoredPosition.y of 0 its first row sits at the viewport's top edge, and a larger y scrolls
+/// the rows up by that much.
 /// </summary>
 public class ListScrollRect : MonoBehaviour
 {
@@ -36,13 +39,14 @@ public class ListScrollRect : MonoBehaviour
     }
 
     /// <summary>
-    /// The item's position measured from the content's top edge (y is negative downwards).
+    /// The item's anchored position as a Unity list item whose pivot is its top edge: measured from
+    /// the content's top edge, y negative downwards (row 0 gives 0, row 2 gives -2 item heights).
     /// </summary>
     public Vector2 GetAnchoredPositionByDataIndex(int dataIndex)
     {
         int row = dataIndex / mColumns;
         int col = dataIndex % mColumns;
-        return new Vector2(ColumnX(col), -(row + 0.5f) * mItemSize.y);
+        return new Vector2(ColumnX(col), -row * mItemSize.y);
     }
 
     public void UpdateShow()
@@ -60,18 +64,14 @@ public class ListScrollRect : MonoBehaviour
         int rows = (mItems.Count + mColumns - 1) / mColumns;
         float height = Mathf.Max(content.sizeDelta.y, rows * mItemSize.y);
         content.sizeDelta = new Vector2(content.sizeDelta.x, height);
+        // The stand-in's pivots are centres, so the rows are placed from the viewport's top edge
+        // (where a top-pivoted content's origin lies), not from the content's own centre.
+        RectTransform viewport = content.parent as RectTransform;
+        float top = (viewport != null ? viewport.sizeDelta.y : height) / 2f;
         for (int i = 0; i < mItems.Count; i++)
         {
             Vector2 pos = GetAnchoredPositionByDataIndex(i);
-            RectTransform item = mItems[i] as RectTransform;
-            if (item != null)
-            {
-                item.anchoredPosition = new Vector2(pos.x, height / 2f + pos.y);
-            }
-            else
-            {
-                mItems[i].localPosition = new Vector3(pos.x, height / 2f + pos.y, 0f);
-            }
+            mItems[i].localPosition = new Vector3(pos.x, top + pos.y - mItemSize.y / 2f, 0f);
         }
     }
 
