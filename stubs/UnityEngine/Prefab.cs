@@ -67,9 +67,20 @@ namespace UnityEngine
             {
                 if (Find(path, ".physicMaterial") != null) asset = new PhysicMaterial { name = Path.GetFileName(path) };
             }
+            else if (type.IsAssignableFrom(typeof(Texture2D)))
+            {
+                // A .png placeholder: its size from the IHDR header, its pixels blank.
+                string file = Find(path, ".png");
+                if (file != null)
+                {
+                    byte[] png = File.ReadAllBytes(file);
+                    asset = new Texture2D(BigEndian(png, 16), BigEndian(png, 20));
+                }
+            }
             if (asset != null) { asset.name = Path.GetFileName(path); sCache[key] = asset; }
             return asset;
         }
+        static int BigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
     }
 
     internal static class Prefab
