@@ -53,20 +53,8 @@ public static class WJUtils
     /// <summary>The direct child of go named name, or null.</summary>
     public static GameObject FindGameObjectByName(GameObject go, string name)
     {
-        if (go == null)
-        {
-            return null;
-        }
-        Transform transform = go.transform;
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            GameObject child = transform.GetChild(i).gameObject;
-            if (child.name == name)
-            {
-                return child;
-            }
-        }
-        return null;
+        Transform child = go == null ? null : go.transform.Find(name);
+        return child == null ? null : child.gameObject;
     }
 
     /// <summary>The first descendant of go named name (depth first), or null.</summary>
@@ -76,15 +64,9 @@ public static class WJUtils
         {
             return null;
         }
-        Transform transform = go.transform;
-        for (int i = 0; i < transform.childCount; i++)
+        foreach (Transform child in go.transform)
         {
-            GameObject child = transform.GetChild(i).gameObject;
-            if (child.name == name)
-            {
-                return child;
-            }
-            GameObject found = FindGameObjectByNameInAllChildren(child, name);
+            GameObject found = child.name == name ? child.gameObject : FindGameObjectByNameInAllChildren(child.gameObject, name);
             if (found != null)
             {
                 return found;
