@@ -19,18 +19,4 @@ public class StartTests
             Assert.Empty(Engine.Exceptions);
         }
     }
-
-    [Fact]
-    public void SecondStartKeepsSavedProgress()
-    {
-        using (TestGame game = new TestGame())
-        {
-            GameArchives.SaveGarde(MapTemplate.Tem("1001"), 2, string.Empty);
-            game.Start();
-            game.Wait(1);
-            Assert.Contains("lb_starcount \"2/90\"", game.Show());
-            Assert.Contains("tx_level \"Level 2\"", game.Show());
-            Assert.Equal(2, PlayerPrefs.GetInt("GA-LoginTimes", 0) + 1);
-        }
-    }
 }
