@@ -13,8 +13,6 @@ namespace UnityEngine
         public float time;
         public string functionName;
         public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
     }
 
     public class AnimationClip : Object
@@ -68,7 +66,6 @@ namespace UnityEngine
         [NonSerialized] string mState;
         [NonSerialized] float mTime, mFired;
         [NonSerialized] Dictionary<string, int> mInts = new Dictionary<string, int>();
-        [NonSerialized] Dictionary<string, float> mFloats = new Dictionary<string, float>();
 
         // The state playing now (a stand-in addition, for the host's screen dump).
         public string CurrentState { get { return mState; } }
@@ -110,8 +107,6 @@ namespace UnityEngine
         }
         public void SetInteger(string name, int value) { mInts[name] = value; }
         public int GetInteger(string name) { return mInts.TryGetValue(name, out int v) ? v : 0; }
-        public void SetFloat(string name, float value) { mFloats[name] = value; }
-        public float GetFloat(string name) { return mFloats.TryGetValue(name, out float v) ? v : 0f; }
 
         void Update()
         {

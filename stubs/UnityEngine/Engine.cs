@@ -41,7 +41,6 @@ namespace UnityEngine
         public static IList<GameObject> Roots { get { return sRoots.AsReadOnly(); } }
         internal static void AddRoot(GameObject go) { if (!sRoots.Contains(go)) sRoots.Add(go); }
         internal static void RemoveRoot(GameObject go) { sRoots.Remove(go); }
-        internal static int RootIndex(GameObject go) { return sRoots.IndexOf(go); }
         internal static IEnumerable<GameObject> AllSceneObjects()
         {
             foreach (GameObject r in sRoots.ToArray())
@@ -127,7 +126,6 @@ namespace UnityEngine
             Step(co);
             return co;
         }
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine co in sCoroutines) if (ReferenceEquals(co.Owner, owner)) co.mDone = true; }
         static void Step(Coroutine co)
         {
             while (!co.mDone)
@@ -291,7 +289,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale { get { return sTimeScale; } set { sTimeScale = Math.Max(0f, value); } }
@@ -346,10 +343,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) { return b == 0 && sFrameButton; }
         public static bool GetMouseButtonDown(int b) { return b == 0 && sFrameButton && !sFramePrevButton; }
         public static bool GetMouseButtonUp(int b) { return b == 0 && !sFrameButton && sFramePrevButton; }
-        public static bool GetKey(string k) { return sFrameKeys.Contains(k.ToLowerInvariant()); }
         public static bool GetKeyDown(string k) { k = k.ToLowerInvariant(); return sFrameKeys.Contains(k) && !sFramePrev.Contains(k); }
         public static bool GetKeyUp(string k) { k = k.ToLowerInvariant(); return !sFrameKeys.Contains(k) && sFramePrev.Contains(k); }
-        public static bool GetKey(KeyCode k) { return GetKey(k.ToString()); }
         public static bool GetKeyDown(KeyCode k) { return GetKeyDown(k.ToString()); }
         public static bool GetKeyUp(KeyCode k) { return GetKeyUp(k.ToString()); }
     }
@@ -359,7 +354,6 @@ namespace UnityEngine
         // Where log lines go: standard output unless the host says otherwise.
         public static Action<string> Sink = Console.WriteLine;
         public static void Log(object message) { Sink(message == null ? "Null" : message.ToString()); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Sink("[warning] " + message); }
         public static void LogError(object message) { Sink("[error] " + message); }
         public static void LogException(Exception e)
@@ -368,7 +362,6 @@ namespace UnityEngine
             Sink("[exception] " + e);
         }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Application
@@ -386,8 +379,6 @@ namespace UnityEngine
             }
             set { sData = value; PlayerPrefs.Reload(); }
         }
-        public static string dataPath { get { return System.IO.Path.Combine(Engine.ProjectRoot, "Assets"); } }
-        public static bool isPlaying { get { return true; } }
         public static void Quit() { PlayerPrefs.Save(); }
     }
 
@@ -437,11 +428,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key, int def = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : def; }
-        public static float GetFloat(string key, float def = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : def; }
         public static string GetString(string key, string def = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : def; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
     }
 
     // No game service on this machine: the leaderboard says so in the log.

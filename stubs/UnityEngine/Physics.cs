@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public bool isKinematic;
-        public bool useGravity;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -70,7 +69,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get; internal set; }
     }
     public class Collision2D { public GameObject gameObject { get; internal set; } }

@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public static RenderTexture active;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public void Release() { }
     }
     public class Texture2D : Texture
     {
@@ -85,7 +84,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
@@ -107,9 +105,7 @@ namespace UnityEngine
         public ParticleSystemStopAction stopAction = ParticleSystemStopAction.None;
         [NonSerialized] float mElapsed;
         [NonSerialized] bool mPlaying;
-        public bool isPlaying { get { return mPlaying; } }
         public void Play() { mPlaying = true; mElapsed = 0; }
-        public void Stop() { mPlaying = false; }
         void Awake() { if (playOnAwake) Play(); }
         void Update()
         {
@@ -122,15 +118,12 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox, SolidColor, Depth, Nothing }
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float depth;
         public RenderTexture targetTexture;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
 
         public static Camera main
         {
@@ -184,6 +177,5 @@ namespace UnityEngine.U2D
         readonly System.Collections.Generic.Dictionary<string, Sprite> mSprites = new System.Collections.Generic.Dictionary<string, Sprite>();
         internal SpriteAtlas(System.Collections.Generic.IEnumerable<string> names) { foreach (string n in names) mSprites[n] = Sprite.Named(n); }
         public Sprite GetSprite(string name) { return name != null && mSprites.TryGetValue(name, out Sprite s) ? s : null; }
-        public int spriteCount { get { return mSprites.Count; } }
     }
 }

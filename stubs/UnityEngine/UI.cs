@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> mCalls = new List<UnityAction>();
         public void AddListener(UnityAction call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
         public void RemoveAllListeners() { mCalls.Clear(); }
         public void Invoke() { foreach (UnityAction a in mCalls.ToArray()) a(); }
     }
@@ -22,7 +21,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> mCalls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mCalls.Remove(call); }
         public void RemoveAllListeners() { mCalls.Clear(); }
         public void Invoke(T0 arg) { foreach (UnityAction<T0> a in mCalls.ToArray()) a(arg); }
     }
@@ -30,10 +28,8 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera;
     }
     public class CanvasGroup : Behaviour
@@ -46,7 +42,6 @@ namespace UnityEngine
     {
         [NonSerialized] float mAlpha = 1f;
         public void SetAlpha(float alpha) { mAlpha = alpha; }
-        public float GetAlpha() { return mAlpha; }
     }
 }
 
@@ -71,7 +66,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
     public class Text : Graphic
     {
@@ -133,7 +127,6 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public RectTransform viewport;
-        public bool horizontal, vertical = true;
     }
 }
 
@@ -170,7 +163,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public int index;
         public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
     }
 
     public class EventSystem : Behaviour
