@@ -194,11 +194,11 @@ namespace UnityEngine
             Input.BeginFrame();
             RunStarts();
             Physics.Simulate(Time.deltaTime);
-            foreach (Component c in sComponents.ToArray()) if (Live(c) && c.mStarted) Message(c, "Update");
+            foreach (Component c in sComponents.ToArray()) if (Live(c) && c.mStarted) SendLifeCycle(c, "Update");
             RunInvokes();
             RunCoroutines();
             DG.Tweening.DOTween.Update();
-            foreach (Component c in sComponents.ToArray()) if (Live(c) && c.mStarted) Message(c, "LateUpdate");
+            foreach (Component c in sComponents.ToArray()) if (Live(c) && c.mStarted) SendLifeCycle(c, "LateUpdate");
             Input.EndFrame();
             RunDestroys();
             sComponents.RemoveAll(c => c.mDestroyed);
@@ -211,11 +211,6 @@ namespace UnityEngine
             }
         }
         static bool Live(Component c) { return !c.mDestroyed && c.mAwoken && c.Runs; }
-        static void Message(Component c, string name)
-        {
-            MethodInfo m = FindMethod(c.GetType(), name);
-            if (m != null && m.GetParameters().Length == 0) Call(c, m, null);
-        }
         static void RunStarts()
         {
             for (int guard = 0; guard < 10; guard++)
@@ -226,7 +221,7 @@ namespace UnityEngine
                 {
                     if (c.mStarted || !Live(c)) continue;
                     c.mStarted = true;
-                    Message(c, "Start");
+                    SendLifeCycle(c, "Start");
                 }
             }
         }

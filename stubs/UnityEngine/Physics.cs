@@ -182,15 +182,7 @@ namespace UnityEngine
             return amin.x < bmax.x && bmin.x < amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z < bmax.z && bmin.z < amax.z;
         }
 
-        static void Send(GameObject go, string message, object arg)
-        {
-            foreach (Component c in go.mComponents.ToArray())
-            {
-                if (!(c is MonoBehaviour) || c.mDestroyed || !c.mAwoken) continue;
-                var m = Engine.FindMethod(c.GetType(), message);
-                if (m != null && m.GetParameters().Length == 1) Engine.Call(c, m, new[] { arg });
-            }
-        }
+        static void Send(GameObject go, string message, object arg) { go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver); }
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
