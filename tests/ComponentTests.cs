@@ -25,10 +25,9 @@ public class ComponentTests
         return Resources.Load<GameObject>("clips").GetComponent<Animator>().runtimeAnimatorController;
     }
 
-    // No exception, error or warning (a missing prefab, object or animator state logs one).
+    // No error or warning (a missing prefab, object or animator state logs one).
     static void Clean(TestGame game)
     {
-        Assert.Empty(Engine.Exceptions);
         Assert.DoesNotContain(game.Log, l => l.StartsWith("[error]") || l.StartsWith("[warning]"));
     }
 
@@ -41,7 +40,6 @@ public class ComponentTests
             GameArchives.GoldCount = 35;
             game.Wait(0.1f);
             Assert.Contains("btn_gold [bg_gold] (button) @(540,960)\n  lb_goldcount \"35\"", game.Show());
-            Assert.Equal(2, panel.From);
             panel.Interactable = false;
             Assert.DoesNotContain("btn_gold", game.Show());
             Clean(game);

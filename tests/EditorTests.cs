@@ -62,7 +62,6 @@ public class EditorTests
             Assert.Contains("{\"row\":\"4\",\"data\":[{\"endlong\":\"1\",\"health\":\"25\",\"type\":\"1\"},{\"endlong\":\"3\",\"health\":\"150\",\"type\":\"3\"}]}", saved);
             Assert.Contains("{\"row\":\"2\",\"data\":[{\"endlong\":\"0\",\"health\":\"300\",\"boss\":\"1003\",\"type\":\"6\"}]}", saved);
             Assert.EndsWith("\"star_one\":40,\"star_two\":80,\"star_three\":120,\"star_max\":150,\"bullet\":12}", saved);
-            Assert.Empty(Engine.Exceptions);
 
             game.Start("GameScene");
             game.Wait(1);
@@ -72,7 +71,6 @@ public class EditorTests
             Assert.Contains("CH_02(Clone)/CH_02_Hit [boss]", screen);
             game.Run("key e");
             Assert.Contains("1031 (button)", game.Run("show"));
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -104,7 +102,6 @@ public class EditorTests
             screen = game.Show();
             Assert.DoesNotContain("Edit_MapEditor", screen);
             Assert.Contains("1031 (button)", screen);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 

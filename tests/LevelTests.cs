@@ -63,7 +63,6 @@ public class LevelTests
             Assert.Equal("star_on", game.Find<Animator>("node_01").CurrentState);
             Assert.Null(game.Find<Animator>("node_02").CurrentState);
             Assert.Contains("[sound] effect crash", game.Log);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -98,7 +97,6 @@ public class LevelTests
             Assert.Equal("1002", PlayerPrefs.GetString("GA-HomeMapTemplate", ""));
             Assert.True(GameArchives.IsUnLockBoss("1001"));
             Assert.NotNull(game.Find<MapResult>("MapResult(Clone)"));
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -114,7 +112,6 @@ public class LevelTests
             game.Wait(2);
             Assert.Contains("[MT] levelStart 3", game.Log);
             Assert.Equal(0, All<RowControl>().Single().RowNum);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -214,20 +211,6 @@ public class LevelTests
                 { now, now.AddSeconds(-9), now.AddSeconds(-1), now.AddSeconds(-9), now.AddSeconds(-1) };
             game.Run("click btn_reset");
             Assert.StartsWith("[MT] levelEnd 0 4 ", game.Log.Last(l => l.StartsWith("[MT] levelEnd ")));
-        }
-    }
-
-    [Fact]
-    public void PassCountsPlaysUntilFirstWinAndThreeStarsUntilFirstThree()
-    {
-        using (TestGame game = new TestGame())
-        {
-            MapTemplate level = MapTemplate.Tem("1001");
-            foreach (int grade in new[] { 0, 0, 2, 3, 1 }) GameArchives.SaveGarde(level, grade, string.Empty);
-            Assert.Equal(3, PlayerPrefs.GetInt("Pass_1001", 0));
-            Assert.Equal(4, PlayerPrefs.GetInt("ThreeStarPass_1001", 0));
-            Assert.Equal(5, PlayerPrefs.GetInt("PlayCount_1001", 0));
-            Assert.Equal(3, PlayerPrefs.GetInt("1001", 0));
         }
     }
 }

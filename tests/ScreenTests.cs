@@ -68,7 +68,6 @@ public class ScreenTests
             if (log != null) Assert.Contains(log, game.Log);
             Assert.Equal(log != null && log.Contains("ads"), game.Logged("[MT] ads"));
             Assert.Contains(screen, game.Show());
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -105,7 +104,6 @@ public class ScreenTests
             game.Wait(1.5f);
             Assert.Contains("[MT] levelStart 2", game.Log);
             Assert.Contains("tx_level \"Level 11\"", game.Show());
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -114,25 +112,28 @@ public class ScreenTests
     {
         using (TestGame game = Game("1001", Easy, "1001"))
         {
-            GameArchives.UnLockBoss("1001");
+            GameArchives.UnLockBoss("9999");
             GameArchives.UnLockBoss("1002");
+            GameArchives.UnLockBoss("1001");
+            GameArchives.SetSelectBoss("1005");
+            Assert.Equal(2, GameArchives.UnLockBossCount);
+            Assert.Equal("1002", GameArchives.SelectBossTempKey); // the first unlocked
             game.Start();
             game.Wait(1);
             game.Run("click btn_maplist");
             game.Wait(2);
-            game.Run("click 1002");
-            Assert.Equal("1002", PlayerPrefs.GetString("SelectBoss"));
-            Assert.Equal(new[] { 1f, 1.4f }, new[] { game.Find<RectTransform>("1001").localScale.x, game.Find<RectTransform>("1002").localScale.x });
+            game.Run("click 1001");
+            Assert.Equal("1001", PlayerPrefs.GetString("SelectBoss"));
+            Assert.Equal(new[] { 1.4f, 1f }, new[] { game.Find<RectTransform>("1001").localScale.x, game.Find<RectTransform>("1002").localScale.x });
             game.Run("click 1003");
             Assert.Contains("[tips] 未解锁", game.Log);
-            Assert.Equal("1002", GameArchives.SelectBossTempKey);
+            Assert.Equal("1001", GameArchives.SelectBossTempKey);
             game.Run("click 0");
             game.Wait(1.5f);
-            Animator boss = game.Find<Animator>("CH_01(Clone)");
+            Animator boss = game.Find<Animator>("CH_10(Clone)");
             Assert.Equal("gunsight", boss.transform.parent.name);
             Win(game);
             Assert.Equal("JumpingState", boss.CurrentState);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -179,7 +180,6 @@ public class ScreenTests
             Assert.Contains(screen, game.Show());
             game.Start();
             Assert.Contains("[sound] background bg (muted)", game.Log);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -203,7 +203,6 @@ public class ScreenTests
             game.Wait(1);
             Assert.Null(game.Find<HomeSettingPanel>("HomeSettingPanel(Clone)"));
             Assert.Equal("home_add", game.Find<Animator>("HomePanel(Clone)").CurrentState);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 
@@ -242,28 +241,15 @@ public class ScreenTests
             GameArchives.SaveGarde(MapTemplate.Tem("1001"), 1);
             Assert.Equal(new[] { 2, 0 }, new[] { GameArchives.GetGarde("1001", 0), GameArchives.GetGarde("1002", 0) });
             Assert.Equal("1002", GameArchives.HomeMapTemplate.key);
+            GameArchives.SaveGarde(MapTemplate.Tem("1001"), 3);
+            GameArchives.SaveGarde(MapTemplate.Tem("1001"), 1);
+            // plays until the first win, until the first three stars, all plays, best grade
+            Assert.Equal(new[] { 2, 4, 5, 3 }, new[] { "Pass_1001", "ThreeStarPass_1001", "PlayCount_1001", "1001" }.Select(k => PlayerPrefs.GetInt(k, 0)));
             GameArchives.SaveGarde(MapTemplate.Tem("1003"), 3); // locked: no record, nothing saved
             Assert.Equal(-1, GameArchives.GetGarde("1003", 0));
             GameArchives.SaveGarde(MapTemplate.Tem("1002"), 4); // 4 counts as 3 stars
-            Assert.Equal(5, GameArchives.GetAllStarCount());
-            Assert.Equal(5, PlayerPrefs.GetInt("GA-SatrAllCount"));
-        }
-    }
-
-    [Fact]
-    public void FirstUnlockedBossIsSelectedAndOnlyUnlockedBossesCanBe()
-    {
-        using (TestGame game = new TestGame())
-        {
-            GameArchives.UnLockBoss("9999");
-            Assert.Equal(0, GameArchives.UnLockBossCount);
-            GameArchives.UnLockBoss("1003");
-            GameArchives.UnLockBoss("1002");
-            GameArchives.SetSelectBoss("1005");
-            Assert.Equal(2, GameArchives.UnLockBossCount);
-            Assert.Equal("1003", GameArchives.SelectBossTempKey);
-            GameArchives.SetSelectBoss("1002");
-            Assert.Equal("1002", PlayerPrefs.GetString("SelectBoss"));
+            Assert.Equal(6, GameArchives.GetAllStarCount());
+            Assert.Equal(6, PlayerPrefs.GetInt("GA-SatrAllCount"));
         }
     }
 

@@ -16,7 +16,6 @@ public class StartTests
             Assert.Contains("btn_setting [btn_setting] (button)", screen);
             Assert.Contains("Model_Square(Clone)/tx_health \"2\"", screen);
             Assert.Contains("ball/gunsight [cannon]", screen);
-            Assert.Empty(Engine.Exceptions);
         }
     }
 }

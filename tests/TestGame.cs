@@ -49,11 +49,14 @@ public sealed class TestGame : IDisposable
     }
     public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
 
+    // The stand-in engine logs a script's exception and goes on, as Unity does: a run that logged one fails its test.
     public void Dispose()
     {
         Debug.Sink = Console.WriteLine;
         Directory.SetCurrentDirectory(mCwd);
         try { Directory.Delete(Root, true); } catch (IOException) { }
+        string thrown = Log.FirstOrDefault(l => l.StartsWith("[exception]"));
+        if (thrown != null) throw new Xunit.Sdk.XunitException("a script threw: " + thrown);
     }
 
     // Static fields go back to the values they had before the first test ran; collections start empty.
