@@ -30,11 +30,6 @@ public static class Common
     public static void SetString(GameObject go, string child, string key, params object[] args)
     {
         Text text = WJUtils.FindComponent<Text>(go, child);
-        if (text == null)
-        {
-            Debug.LogError("Common.SetString: no Text named " + child);
-            return;
-        }
         text.text = (args == null || args.Length == 0) ? GetString(key) : string.Format(GetString(key), args);
     }
 

@@ -17,8 +17,8 @@ public class PanelManager
 
     /// <summary>
     /// Instantiates the prefab at path under parent, runs init on its T component (after Awake,
-    /// before Start), then plays the entrance that type names. Returns null when the prefab or the
-    /// component is missing.
+    /// before Start), then plays the entrance that type names. Returns null when the prefab is
+    /// missing.
     /// </summary>
     public static T Create<T>(string path, GameObject parent, ED_1Param<T> init = null, CloseType type = CloseType.CutScreen, float duration = 0.9f, Ease ease = Ease.InOutSine, ED_1Param<T> callback = null, float delay = 0f) where T : EffectWidget
     {
@@ -28,11 +28,6 @@ public class PanelManager
             return null;
         }
         T widget = go.GetComponent<T>();
-        if (widget == null)
-        {
-            Debug.LogError("PanelManager.Create: " + path + " has no " + typeof(T).Name);
-            return null;
-        }
         init?.Invoke(widget);
         switch (type)
         {

@@ -12,16 +12,8 @@ public class PopupTipsPanel : MonoBehaviour
     {
         Debug.Log("[tips] " + text);
         GameObject go = WJUtils.InstantiatePrefab("UI/Prefab/PopupTipsPanel", GameObject.Find("Canvas"));
-        if (go == null)
-        {
-            return;
-        }
         go.transform.SetAsLastSibling();
-        Text tx_tips = WJUtils.FindComponent<Text>(go, "tx_tips");
-        if (tx_tips != null)
-        {
-            tx_tips.text = text;
-        }
+        WJUtils.FindComponent<Text>(go, "tx_tips").text = text;
         Destroy(go, LIFE_TIME);
     }
 }

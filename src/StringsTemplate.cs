@@ -17,24 +17,6 @@ public class StringsTemplate
 
     protected static Dictionary<string, StringsTemplate> msData = new Dictionary<string, StringsTemplate>();
     protected static bool msIsInit = false;
-    public static List<StringsTemplate> Lis(params object[] keys)
-    {
-        Dic();
-        string _k = string.Empty;
-        foreach (object item in keys)
-        {
-            _k += item.ToString() + ":";
-        }
-        List<StringsTemplate> _list = new List<StringsTemplate>();
-        foreach (KeyValuePair<string, StringsTemplate> dic in msData)
-        {
-            if ((dic.Key.ToString() + ":").StartsWith(_k))
-            {
-                _list.Add(dic.Value);
-            }
-        }
-        return _list;
-    }
     public static Dictionary<string, StringsTemplate> Dic()
     {
         if (msIsInit == false)

@@ -54,13 +54,10 @@ namespace UnityEngine
         public bool IsName(string name) { return mName == name; }
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public AnimatorUpdateMode updateMode;
         public string state;
         [NonSerialized] AnimationClip mClip;
         [NonSerialized] string mState;
@@ -112,7 +109,7 @@ namespace UnityEngine
         {
             if (mClip == null) return;
             AnimationClip clip = mClip;
-            mTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+            mTime += Time.deltaTime * speed;
             float end = clip.isLooping || clip.length <= 0 ? mTime : Math.Min(mTime, clip.length);
             foreach (AnimationEvent e in clip.events)
                 if (e.time > mFired && e.time <= end && ReferenceEquals(mClip, clip)) gameObject.SendMessage(e.functionName, e.stringParameter);

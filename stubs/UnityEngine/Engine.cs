@@ -109,8 +109,8 @@ namespace UnityEngine
         {
             sInvokes.Add(new Invocation { Target = b, Method = method, Due = Time.time + delay, Rate = rate });
         }
-        internal static void CancelInvoke(MonoBehaviour b, string method) { sInvokes.RemoveAll(i => ReferenceEquals(i.Target, b) && (method == null || i.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour b, string method) { return sInvokes.Any(i => ReferenceEquals(i.Target, b) && (method == null || i.Method == method)); }
+        internal static void CancelInvoke(MonoBehaviour b, string method) { sInvokes.RemoveAll(i => ReferenceEquals(i.Target, b) && i.Method == method); }
+        internal static bool IsInvoking(MonoBehaviour b, string method) { return sInvokes.Any(i => ReferenceEquals(i.Target, b) && i.Method == method); }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -267,7 +267,6 @@ namespace UnityEngine
         internal float mSeconds;
         public WaitForSeconds(float seconds) { mSeconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
     public class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
@@ -284,7 +283,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale { get { return sTimeScale; } set { sTimeScale = Math.Max(0f, value); } }
 
@@ -294,12 +292,11 @@ namespace UnityEngine
             deltaTime = dt * sTimeScale;
             unscaledTime += dt;
             time += deltaTime;
-            frameCount++;
         }
         // The time scale of normal play is read from ProjectSettings/TimeManager.asset ("m_TimeScale: 3").
         internal static void ResetClock()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
             sTimeScale = 1f;
             string file = System.IO.Path.Combine(Engine.ProjectRoot, "ProjectSettings", "TimeManager.asset");
             if (File.Exists(file))
@@ -309,7 +306,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Return, Space, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Mouse0 }
+    public enum KeyCode { Escape }
 
     // Input as the host sets it: the mouse position and left button, and keys held down.
     public static class Input
@@ -340,7 +337,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) { return b == 0 && !sFrameButton && sFramePrevButton; }
         public static bool GetKeyDown(string k) { k = k.ToLowerInvariant(); return sFrameKeys.Contains(k) && !sFramePrev.Contains(k); }
         public static bool GetKeyUp(string k) { k = k.ToLowerInvariant(); return !sFrameKeys.Contains(k) && sFramePrev.Contains(k); }
-        public static bool GetKeyDown(KeyCode k) { return GetKeyDown(k.ToString()); }
         public static bool GetKeyUp(KeyCode k) { return GetKeyUp(k.ToString()); }
     }
 

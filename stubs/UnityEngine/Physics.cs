@@ -1,15 +1,14 @@
 // Stand-in for Unity's physics, plain: rigidbodies move by their velocity (no gravity), spheres bounce off enabled
 // box colliders (reflection, pushed out), triggers report colliders that start overlapping them; OnCollisionEnter and
-// OnTriggerEnter go to both objects; raycasts test enabled colliders of the masked layers. Boxes are axis-aligned
-// (size times lossy scale, rotation ignored). Motion runs in steps small enough that a ball never passes a block.
+// OnTriggerEnter go to both objects; raycasts test the bounds of enabled colliders of the masked layers (the game's
+// masks hold only boxes). Boxes are axis-aligned (size times lossy scale, rotation ignored). Motion runs in steps
+// small enough that a ball never passes a block.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class PhysicMaterial : Object { }
 
     public class Rigidbody : Component
@@ -17,16 +16,8 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public bool isKinematic;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
+        // A force over one fixed step.
+        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
     }
 
     public class Collider : Component
@@ -68,8 +59,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Vector3 relativeVelocity { get; internal set; }
     }
     public class Collision2D { public GameObject gameObject { get; internal set; } }
     public class Collider2D : Behaviour { }
@@ -135,8 +124,8 @@ namespace UnityEngine
             if (vn < 0) body.velocity -= 2 * vn * n;
             if (sTouching.Add(pair))
             {
-                Send(s.gameObject, "OnCollisionEnter", new Collision { collider = box, relativeVelocity = body.velocity });
-                Send(box.gameObject, "OnCollisionEnter", new Collision { collider = s, relativeVelocity = -body.velocity });
+                Send(s.gameObject, "OnCollisionEnter", new Collision { collider = box });
+                Send(box.gameObject, "OnCollisionEnter", new Collision { collider = s });
             }
         }
 
@@ -166,8 +155,6 @@ namespace UnityEngine
 
         static bool Overlap(Collider a, Collider b)
         {
-            if (a is SphereCollider sa && b is SphereCollider sb)
-                return (sa.WorldCenter - sb.WorldCenter).magnitude < sa.WorldRadius + sb.WorldRadius;
             if (a is SphereCollider || b is SphereCollider)
             {
                 SphereCollider s = (a as SphereCollider) ?? (SphereCollider)b;
@@ -190,8 +177,6 @@ namespace UnityEngine
             hit = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, ~0); }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, ~0); }
 
         // Hits nearest first.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
@@ -205,23 +190,11 @@ namespace UnityEngine
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, ~0); }
 
         static bool Intersect(Ray ray, Collider c, out float t, out Vector3 normal)
         {
             t = 0; normal = Vector3.zero;
             Vector3 o = ray.origin, d = ray.direction;
-            if (c is SphereCollider s)
-            {
-                Vector3 oc = o - s.WorldCenter;
-                float b = Vector3.Dot(oc, d), cc = oc.sqrMagnitude - s.WorldRadius * s.WorldRadius, disc = b * b - cc;
-                if (disc < 0) return false;
-                t = -b - Mathf.Sqrt(disc);
-                if (t < 0) t = -b + Mathf.Sqrt(disc);
-                if (t < 0) return false;
-                normal = (ray.GetPoint(t) - s.WorldCenter).normalized;
-                return true;
-            }
             c.Bounds(out Vector3 min, out Vector3 max);
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };

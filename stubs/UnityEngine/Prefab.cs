@@ -36,11 +36,8 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type type)
         {
-            if (type == typeof(Object))
-                return Load(path, typeof(GameObject)) ?? Load(path, typeof(TextAsset)) ?? Load(path, typeof(Material));
             if (type == typeof(TextAsset))
             {
                 string text = Find(path, ".json", ".txt");

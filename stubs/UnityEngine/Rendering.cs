@@ -10,9 +10,7 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = Color.white;
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; color = source.color; }
     }
     public class Sprite : Object
     {
@@ -23,7 +21,7 @@ namespace UnityEngine
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
     }
-    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24, RGBA32 }
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
@@ -89,15 +87,13 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
     public class TextMesh : Component
     {
         public string text = string.Empty;
-        public Color color = Color.white;
     }
 
-    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
+    public enum ParticleSystemStopAction { None, Disable, Destroy }
     public class ParticleSystem : Component
     {
         public float duration = 1f;
@@ -120,9 +116,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float depth;
         public RenderTexture targetTexture;
 
         public static Camera main
@@ -166,7 +160,6 @@ namespace UnityEngine
         public static Color color;
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }
 

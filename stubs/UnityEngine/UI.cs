@@ -21,7 +21,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> mCalls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { mCalls.Add(call); }
-        public void RemoveAllListeners() { mCalls.Clear(); }
         public void Invoke(T0 arg) { foreach (UnityAction<T0> a in mCalls.ToArray()) a(arg); }
     }
 }
@@ -70,7 +69,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour, IPointerDownHandler, IPointerUpHandler
@@ -97,14 +95,11 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public class SubmitEvent : Events.UnityEvent<string> { }
-        public class OnChangeEvent : Events.UnityEvent<string> { }
         public Text textComponent;
         public Graphic placeholder;
         [NonSerialized] SubmitEvent mOnEndEdit = new SubmitEvent();
-        [NonSerialized] OnChangeEvent mOnValueChanged = new OnChangeEvent();
         [SerializeField] string mText = string.Empty;
         public SubmitEvent onEndEdit { get { return mOnEndEdit; } set { mOnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return mOnValueChanged; } set { mOnValueChanged = value; } }
         public string text
         {
             get { return mText; }
@@ -119,7 +114,6 @@ namespace UnityEngine.UI
         public void Type(string value)
         {
             text = value;
-            onValueChanged.Invoke(mText);
             onEndEdit.Invoke(mText);
         }
     }
@@ -143,26 +137,19 @@ namespace UnityEngine.EventSystems
     public class BaseEventData { }
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position;
         public Vector2 pressPosition;
         public Vector2 delta;
-        public InputButton button;
         public bool dragging;
         public bool eligibleForClick;
         public GameObject pointerPress;
         public GameObject pointerDrag;
-        public GameObject pointerEnter;
         public RaycastResult pointerCurrentRaycast;
-        public RaycastResult pointerPressRaycast;
     }
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
-        public int index;
-        public Vector2 screenPosition;
     }
 
     public class EventSystem : Behaviour
@@ -184,7 +171,7 @@ namespace UnityEngine.EventSystems
                 if (root.GetComponent<Canvas>() != null && root.activeInHierarchy) Collect(root.transform, drawn);
             for (int i = drawn.Count - 1; i >= 0; i--)
                 if (drawn[i].rectTransform.ScreenRect().Contains(eventData.position))
-                    raycastResults.Add(new RaycastResult { gameObject = drawn[i].gameObject, index = raycastResults.Count, screenPosition = eventData.position });
+                    raycastResults.Add(new RaycastResult { gameObject = drawn[i].gameObject });
         }
         static void Collect(Transform t, List<UI.Graphic> into)
         {
@@ -217,9 +204,8 @@ namespace UnityEngine.EventSystems
                 PointerEventData p = new PointerEventData(this) { position = pos, pressPosition = pos, eligibleForClick = true };
                 List<RaycastResult> hits = new List<RaycastResult>();
                 RaycastAll(p, hits);
-                p.pointerPressRaycast = p.pointerCurrentRaycast = hits.FirstOrDefault();
+                p.pointerCurrentRaycast = hits.FirstOrDefault();
                 GameObject over = p.pointerCurrentRaycast.gameObject;
-                p.pointerEnter = over;
                 p.pointerPress = Handler<IPointerDownHandler>(over) ?? Handler<IPointerClickHandler>(over);
                 p.pointerDrag = Handler<IDragHandler>(over);
                 mPointer = p; mLast = pos;
