@@ -38,7 +38,7 @@ public class SoundTemplate
     protected static Dictionary<string, SoundTemplate> msData = new Dictionary<string, SoundTemplate>();
     protected static bool msIsInit = false;
     /// <summary>
-    /// Lis("SFX") builds the prefix "SFX:" and returns the seven SFX rows. Lis("SFX", "hit")
+    /// Lis("SFX") builds the prefix "SFX:" and returns the eight SFX rows. Lis("SFX", "hit")
     /// returns just "SFX:hit", and Lis("SF") returns nothing, because matching stops at ":"
     /// boundaries.
     /// </summary>
@@ -96,6 +96,16 @@ public class SoundTemplate
             tpl.MutexSoundID = string.Empty;
             tpl.MutexAndStopSoundID = string.Empty;
             tpl.Name = "star";
+            tpl.Delay = 0f;
+            tpl.IsLoop = false;
+            tpl.Volume = 1f;
+            msData.Add(tpl.key, tpl);
+            // The second star sound, which StarControl.PlaySound_B plays.
+            tpl = new SoundTemplate();
+            tpl.key = "SFX:star2";
+            tpl.MutexSoundID = string.Empty;
+            tpl.MutexAndStopSoundID = string.Empty;
+            tpl.Name = "star2";
             tpl.Delay = 0f;
             tpl.IsLoop = false;
             tpl.Volume = 1f;

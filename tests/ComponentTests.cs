@@ -246,6 +246,10 @@ public class ComponentTests
             star.PlaySound_A();
             game.Run("key p");
             Assert.Equal(2, game.Log.Count(l => l == "[sound] effect star"));
+            star.PlaySound_B();
+            star.IsPlaySound_b = true;
+            star.PlaySound_B();
+            Assert.Equal(1, game.Log.Count(l => l == "[sound] effect star2"));
             Clean(game);
         }
     }
