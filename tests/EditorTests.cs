@@ -68,7 +68,7 @@ public class EditorTests
             string screen = game.Show();
             Assert.Contains("Model_Square(Clone)/tx_health \"25\"", screen);
             Assert.Contains("Model_Triangle_U_R(Clone)/tx_health \"150\"", screen);
-            Assert.Contains("CH_02(Clone)/CH_02_Hit [boss]", screen);
+            Assert.Contains("CH_02(Clone)/CH_02_Body [boss]", screen);
             game.Run("key e");
             Assert.Contains("1031 (button)", game.Run("show"));
         }
@@ -158,10 +158,10 @@ public class EditorTests
             string[] before = fields.Select(f => Placeholder(game, f)).ToArray();
             foreach (string f in fields) game.Run("type " + f + " 1x");
             Assert.Equal(before, fields.Select(f => Placeholder(game, f)));
-            Assert.Equal(new[] { "99", "5", "15", "25", "30", "5" }, before);
+            Assert.Equal(new[] { "99", "20", "30", "50", "60", "5" }, before);
             game.Run("click Model_01");
             ClickCell(game, 0, 0);
-            Assert.EndsWith("{\"row\":\"0\",\"data\":[{\"endlong\":\"0\",\"health\":\"99\",\"type\":\"1\"}]}],\"star_one\":5,\"star_two\":15,\"star_three\":25,\"star_max\":30,\"bullet\":5}",
+            Assert.EndsWith("{\"row\":\"0\",\"data\":[{\"endlong\":\"0\",\"health\":\"99\",\"type\":\"1\"}]}],\"star_one\":20,\"star_two\":30,\"star_three\":50,\"star_max\":60,\"bullet\":5}",
                 game.Find<EditMapEditor>("Edit_MapEditor(Clone)").GetJson());
         }
     }
