@@ -167,6 +167,7 @@ public class LevelTests
         using (TestGame game = Level(Row(6, boss) + "," + Row(6 + 1, Cell(0, 9)), 1))
         {
             BossControl control = All<BossControl>().Single();
+            game.Run("press 540 1000"); // the level's screen opens; the button stays down, so nothing fires
             float Scale(int change) { control.ChangeHealth(change); game.Wait(0.5f); return control.transform.localScale.x; }
             Assert.Equal(9f, Scale(-2), 2);
             Assert.Equal("6", Text(game, "Text"));
@@ -175,6 +176,7 @@ public class LevelTests
             control.ChangeHealth(-2);
             game.Wait(0.1f);
             Assert.Empty(All<BossControl>());
+            Assert.DoesNotContain(" Text \"", game.Show()); // the boss bar's number hides with its slider
             Assert.Equal("500", Text(game, "tx_scores"));
             Assert.NotNull(game.Find<ParticleSystem>("BZ_CH_10(Clone)"));
         }

@@ -108,6 +108,31 @@ public class ScreenTests
     }
 
     [Fact]
+    public void LevelListScrollsByADragWithinItsBoundsAndTheDragClicksNothing()
+    {
+        using (TestGame game = Game("1030", null))
+        {
+            game.Run("click btn_maplist");
+            game.Wait(2);
+            Rect view = game.Find<RectTransform>("Scroll View").ScreenRect();
+            bool InView(string item) { return view.Contains(game.Find<RectTransform>(item).ScreenRect().center); }
+            Assert.True(InView("29"));
+            Assert.False(InView("0"));
+            foreach (string step in new[] { "press 540 1000", "move 540 900", "move 540 -2000", "release 540 -2000" }) game.Run(step);
+            Assert.True(InView("0"));
+            Assert.Equal(0f, game.Find<RectTransform>("Content").anchoredPosition.y);
+            foreach (string step in new[] { "press 540 400", "move 540 500", "move 540 3000", "release 540 3000" }) game.Run(step);
+            Assert.True(InView("29"));
+            Assert.Equal(620f, game.Find<RectTransform>("Content").anchoredPosition.y); // 8 rows of 240 less the 1300 of the view
+            Assert.False(game.Logged("[tips]"));
+            game.Run("click 29");
+            game.Wait(1.5f);
+            Assert.Contains("[MT] levelStart 2", game.Log);
+            Assert.Equal("1030", GameArchives.NowMapTemplate.key);
+        }
+    }
+
+    [Fact]
     public void ClickedBossIsSelectedStandsOnTheCannonAndJumpsOnWin()
     {
         using (TestGame game = Game("1001", Easy, "1001"))
@@ -132,6 +157,8 @@ public class ScreenTests
             game.Wait(1.5f);
             Animator boss = game.Find<Animator>("CH_10(Clone)");
             Assert.Equal("gunsight", boss.transform.parent.name);
+            string screen = game.Show();
+            Assert.Contains("CH_10(Clone)/CH_10_Body [boss] " + screen.Split('\n').First(l => l.StartsWith("ball/gunsight ")).Split(' ').Last(), screen);
             Win(game);
             Assert.Equal("JumpingState", boss.CurrentState);
         }

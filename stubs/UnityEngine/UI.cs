@@ -117,10 +117,26 @@ namespace UnityEngine.UI
             onEndEdit.Invoke(mText);
         }
     }
-    public class ScrollRect : Behaviour
+    // Scrolls its content vertically by a drag, within the content's bounds. The content is pinned to the top of
+    // its viewport (as the game's ListScrollRect lays it out): anchoredPosition.y runs from 0 (first row at the top)
+    // to the content's height less the viewport's.
+    public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler
     {
         public RectTransform content;
         public RectTransform viewport;
+        [NonSerialized] Vector2 mPointerStart, mContentStart;
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            mContentStart = content.anchoredPosition;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(viewport, eventData.position, null, out mPointerStart);
+        }
+        public void OnDrag(PointerEventData eventData)
+        {
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(viewport, eventData.position, null, out Vector2 pointer);
+            float y = Mathf.Clamp(mContentStart.y + pointer.y - mPointerStart.y, 0f, Math.Max(0f, content.rect.height - viewport.rect.height));
+            content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
+        }
     }
 }
 
