@@ -160,6 +160,29 @@ public class LevelTests
         }
     }
 
+    // The shipped levels: a win that breaks one block a volley (10 a block, 500 a boss) passes star_one only; one
+    // that breaks all the blocks in a volley (10, 20, 30…) passes star_three. The later levels show the bands above 20.
+    [Fact]
+    public void ShippedLevelsGradeByBlocksBrokenInOneVolleyAndShowHigherBands()
+    {
+        using (TestGame game = new TestGame())
+        {
+            int[] health = { };
+            foreach (string file in Directory.GetFiles(Path.Combine(game.Root, "Assets/Game/Resources/MapConfig"), "level_*.json"))
+            {
+                LitJson.JsonData level = LitJson.JsonMapper.ToObject(File.ReadAllText(file));
+                LitJson.JsonData[] cells = Enumerable.Range(0, level["root"].Count).SelectMany(r => Enumerable.Range(0, level["root"][r]["data"].Count).Select(c => level["root"][r]["data"][c])).ToArray();
+                int bosses = cells.Count(c => (string)c["type"] == "6"), blocks = cells.Length - bosses;
+                int lowest = 10 * blocks + 500 * bosses, best = 10 * blocks * (blocks + 1) / 2 + 500 * bosses;
+                int[] stars = new[] { "star_one", "star_two", "star_three" }.Select(k => (int)level[k]).ToArray();
+                Assert.True(stars[0] < lowest && lowest <= stars[1] && stars[1] <= stars[2] && stars[2] < best && stars[2] <= (int)level["star_max"], file);
+                health = health.Concat(cells.Where(c => (string)c["type"] != "6").Select(c => int.Parse((string)c["health"]))).ToArray();
+            }
+            Assert.Contains(health, h => h > 20 && h <= 40);
+            Assert.Contains(health, h => h > 40 && h <= 70);
+        }
+    }
+
     [Fact]
     public void BossShrinksByStagesInOrderAndBreaksForFiveHundred()
     {
