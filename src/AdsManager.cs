@@ -109,8 +109,6 @@ public class AdsManager : MonoBehaviour
             Invoke("NoChartBoost", 5f);
 
             WJUtils.onInterstitialStart += OnChartBoostStart;
-            // The stop handler is never removed after a normal close, so each shown interstitial
-            // leaves one more subscription and later stops call the newest callback again.
             WJUtils.onInterstitialStop += DoAdsCallback;
         }
         else
@@ -144,6 +142,8 @@ public class AdsManager : MonoBehaviour
 
     void DoAdsCallback()
     {
+        // The stop handler detaches itself, so each shown interstitial runs the callback once.
+        WJUtils.onInterstitialStop -= DoAdsCallback;
         EventChartBoostEnd?.Invoke();
     }
 }

@@ -85,9 +85,9 @@ public class AwardPanel : EffectWidget
     private void LastEffectFinish(Transform tra, int index)
     {
         Destroy(tra.gameObject);
-        // The panel ends on the icon at index AddCount - 1 or index 10; AddCount must be at least
-        // 1 for EventEffentEnd to fire.
-        if (index >= AddCount - 1 || index >= 10)
+        // The panel ends on the last icon created, index AddCount - 1 or index 15; AddCount must
+        // be at least 1 for EventEffentEnd to fire.
+        if (index >= AddCount - 1 || index >= 15)
         {
             if (EventEffentEnd != null)
             {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Bullet : MonoBehaviour {
     /// <summary>
-    /// Raised when a launched ball reaches a recycle collider, with the recycle point's position.
+    /// Raised when a launched ball reaches a recycle collider, with the ball's landing position.
     /// </summary>
     public ED_2Param<Bullet, Vector3 > ED_OnRecycle;
 
@@ -50,7 +50,6 @@ public class Bullet : MonoBehaviour {
                     sRigidbody.velocity = Vector3.zero;//解决小球与发射口碰撞残留速度问题
                     if (ED_OnRecycle != null)
                     {
-                        // The position passed is the recycle collider's, not the ball's.
                         ED_OnRecycle(this, p2.transform.position);
                     }
                 }

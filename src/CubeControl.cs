@@ -90,6 +90,7 @@ public class CubeControl : TagerManager
             // color material named by the band index.
             if (meshType != mMeshType)
             {
+                mMeshType = meshType;
                 StartCoroutine(UpdateColor(meshType));
             }
         }

@@ -302,8 +302,10 @@ public class EditMapEditor : EffectWidget
 	}
 	void OnClickAddRemoveRow()
 	{
-		// Removes the highest-numbered row. With no rows left, key -1 is missing and the
-		// dictionary lookup throws.
+		// Removes the highest-numbered row; with no rows left there is nothing to remove.
+		if (this.mDic_EditRow.Count == 0) {
+			return;
+		}
 		Destroy(this.mDic_EditRow [mDic_EditRow.Count-1].gameObject);
 		this.mDic_EditRow.Remove (this.mDic_EditRow.Count-1);
 	}

@@ -335,7 +335,7 @@ public class GameArchives
                         // ones, so all levels count as unlocked.
                         int Grade = PlayerPrefs.GetInt(value[index].key, -1);
                         int playcoutn = 0;
-                        int drawL = 0;
+                        float drawL = 0;
                         int pass = 0;
                         int three=0;
                         if (Grade == -1)
@@ -345,7 +345,7 @@ public class GameArchives
                         else
                         {
                             playcoutn = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
-                            drawL = PlayerPrefs.GetInt("DrawLength_" + value[index].key, 0);
+                            drawL = PlayerPrefs.GetFloat("DrawLength_" + value[index].key, 0);
                             pass = PlayerPrefs.GetInt("Pass_" + value[index].key, 0);
                             three = PlayerPrefs.GetInt("ThreeStarPass_" + value[index].key, 0);
                         }
@@ -371,7 +371,7 @@ public class GameArchives
                                 islock = true;
                             }
                             int playcoutn = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
-                            int drawL = PlayerPrefs.GetInt("DrawLength_" + value[index].key, 0);
+                            float drawL = PlayerPrefs.GetFloat("DrawLength_" + value[index].key, 0);
                             int pass = PlayerPrefs.GetInt("Pass_" + value[index].key, 0);
                             int three = PlayerPrefs.GetInt("ThreeStarPass_" + value[index].key, 0);
                             MapDataCollect collect = new MapDataCollect(Grade, drawL, playcoutn, pass, three);
@@ -510,8 +510,6 @@ public class GameArchives
         {
             PlayerPrefs.SetInt(mapKey, mdc.Garde);
             PlayerPrefs.SetInt("PlayCount_" + mapKey, mdc.PlayCount);
-            // Written as a float while InitGrade reads it with GetInt, so the stored value does
-            // not read back.
             PlayerPrefs.SetFloat("DrawLength_" + mapKey, mdc.DrawLength);
             PlayerPrefs.SetInt("Pass_" + mapKey,mdc.Pass);
             PlayerPrefs.SetInt("ThreeStarPass_" + mapKey,mdc.ThreeStarPass);
@@ -808,6 +806,7 @@ public class GameArchives
         public MapDataCollect(int garde, float drawlength, int playcount, int pass,int three)
         {
             Garde = garde;
+            DrawLength = drawlength;
             PlayCount = playcount;
             Pass = pass;
 			ThreeStarPass = three;

@@ -471,6 +471,7 @@ public class MapBuilder : EffectWidget
 
     private void EventSettingGoHome()
     {
+        CancelInvoke("OnGameOverReset");
         this.IsEndGame = true;
         GameEndType = 2;
         InitSendMT();
@@ -493,6 +494,7 @@ public class MapBuilder : EffectWidget
 
     private void EventSettingGoList()
     {
+        CancelInvoke("OnGameOverReset");
         this.IsEndGame = true;
         GameEndType = 3;
         InitSendMT();
@@ -518,6 +520,7 @@ public class MapBuilder : EffectWidget
     /// </summary>
     private void OnClickReset()
     {
+        CancelInvoke("OnGameOverReset");
         this.IsEndGame = true;
         isFier = false;
         GameEndType = 4;

@@ -70,9 +70,9 @@ public class MapListPanel : EffectWidget
 			if (GameArchives.IsUnLockBoss(lis_BossTemplate[i].key))
 			{
 				image.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, lis_BossTemplate[i].IconName);
-				if (GameArchives.IsUnLockBoss(lis_BossTemplate[i].key))
+				if (GameArchives.SelectBossTempKey == lis_BossTemplate[i].key)
 				{
-					// Unlocked boss buttons are enlarged by mScale (1.4).
+					// The selected boss's button is enlarged by mScale (1.4), as in SelectBoss.
 					rectTransform2.transform.localScale = Vector3.one * mScale;
 				}
 				else

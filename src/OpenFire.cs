@@ -121,7 +121,8 @@ public class OpenFire : MonoBehaviour
         {
             lis_Bullet[r].transform.position = Bullet.transform.position;
             lis_Bullet[r].gameObject.SetActive(true);
-            // Force adds to whatever velocity a reused ball still has; it is not reset first.
+            // A reused ball's old velocity is cleared first, so each volley flies the new aim.
+            lis_Bullet[r].GetComponent<Rigidbody>().velocity = Vector3.zero;
             lis_Bullet[r].GetComponent<Rigidbody>().AddForce(Gunsight.forward * 100);
             yield return new WaitForSeconds(0.05f);
         }

@@ -45,7 +45,7 @@ public class TipsPanelGoal : MonoBehaviour
     }
 
 
-    void Start()
+    void Awake()
     {
         InitUI();
     }

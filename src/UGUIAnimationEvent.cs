@@ -72,14 +72,14 @@ public class UGUIAnimationEvent : MonoBehaviour
         mDic_CallBackEvent.Clear();
 
         // Clip events belong to shared assets and outlive this object, so events added here are
-        // stripped by matching their key, and every other event is put back.
+        // stripped by matching their key, function and time, and every other event is put back.
         foreach (AnimationClip clip in this.Dic_AnimationEvent.Keys)
         {
             List<AnimationEvent> LisFilter = new List<AnimationEvent>();
 
             for (int i = 0; i < clip.events.Length; i++)
             {
-                if (!Dic_AnimationEvent[clip].Exists(item => item.stringParameter == clip.events[i].stringParameter))
+                if (!Dic_AnimationEvent[clip].Exists(item => item.stringParameter == clip.events[i].stringParameter && item.functionName == clip.events[i].functionName && item.time == clip.events[i].time))
                 {
                     LisFilter.Add(clip.events[i]);
                 }

@@ -89,9 +89,8 @@ public class ComponentTests
         using (TestGame game = new TestGame())
         {
             TipsPanelGoal goal = TipsPanelGoal.Create();
-            game.Wait(0.1f);
             Assert.DoesNotContain("SpTipsName", game.Show());
-            goal.AddText("sp_gold", "gold", 2);
+            goal.AddText("sp_gold", "gold", 2); // before the panel's first frame
             goal.AddText("sp_tips", "tips", 5);
             goal.AddText("sp_star_on", "star", 1);
             RectTransform tip = game.Find<RectTransform>("MoveTips");
@@ -209,9 +208,12 @@ public class ComponentTests
             Assert.Equal(2, fired.Count);
             Assert.InRange(fired[0], expected, expected + 0.06f);
             Assert.Equal(-1, fired[1]);
+            GameObject other = new GameObject("other");
+            other.AddComponent<Animator>().runtimeAnimatorController = clips;
+            other.AddComponent<UGUIAnimationEvent>().AddAnimatorEvent("open", "added", () => { }, 0.1f, UGUIAnimationEvent.TimeAdd.Fixation);
             Object.Destroy(go);
             game.Run("wait 0.01");
-            Assert.Equal("end", clips.animationClips[0].events.Single().stringParameter);
+            Assert.Equal(new[] { "end 2", "added 0.1" }, clips.animationClips[0].events.Select(e => e.stringParameter + " " + e.time));
         }
     }
 
@@ -303,6 +305,10 @@ public class ComponentTests
             Assert.Equal(new[] { true, false, false }, balls.Select(b => b.gameObject.activeSelf));
             game.Wait(0.1f);
             Assert.All(balls, b => Assert.Equal(new Vector3(1.2f, 0, 1.6f).ToString(), b.sRigidbody.velocity.ToString()));
+            game.Run("press 315 690");   // world (-3, 0, 4): the pooled balls are fired again
+            game.Run("release 315 690");
+            game.Wait(0.1f);
+            Assert.All(balls, b => Assert.Equal(new Vector3(-1.2f, 0, 1.6f).ToString(), b.sRigidbody.velocity.ToString()));
             Clean(game);
         }
     }

@@ -157,6 +157,12 @@ public class LevelTests
             string[] bands = All<CubeControl>().OrderBy(c => c.transform.position.x)
                 .Select(c => WJUtils.FindComponent<MeshRenderer>(c.gameObject, "mesh").material.name).ToArray();
             Assert.Equal(new[] { "mesh_color_00", "mesh_color_01", "mesh_color_02", "mesh_color_03", "mesh_color_06", "mesh_color_07" }, bands);
+            CubeControl[] cubes = All<CubeControl>().OrderBy(c => c.transform.position.x).ToArray();
+            cubes[0].ChangeHealth(-1);
+            cubes[1].ChangeHealth(-1);
+            Assert.Equal(new[] { "mesh_color_00", "bruise" }, cubes.Take(2).Select(c => WJUtils.FindComponent<MeshRenderer>(c.gameObject, "mesh").material.name));
+            game.Wait(1);
+            Assert.Equal("mesh_color_00", WJUtils.FindComponent<MeshRenderer>(cubes[1].gameObject, "mesh").material.name);
         }
     }
 

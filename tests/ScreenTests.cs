@@ -94,8 +94,7 @@ public class ScreenTests
             MapGarde first = game.Find<MapGarde>("0");
             Assert.Equal(new[] { "sp_star_on", "sp_star_off" }, new[] { Sprite(first, "star_01"), Sprite(first, "star_02") });
             Assert.True(game.Find<RectTransform>("Scroll View").ScreenRect().Contains(game.Find<RectTransform>("10").ScreenRect().center));
-            Assert.Equal(1.4f, game.Find<RectTransform>("1003").localScale.x, 3);
-            Assert.Equal(1f, game.Find<RectTransform>("1004").localScale.x, 3);
+            Assert.Equal(new[] { 1.4f, 1f, 1f }, new[] { "1001", "1003", "1004" }.Select(k => game.Find<RectTransform>(k).localScale.x)); // only the selected boss is enlarged
             Assert.Equal("boss_icon_off_03", Sprite(game.Find<RectTransform>("1004"), "Image"));
             game.Run("click 11");
             Assert.Contains("[tips] This level is locked", game.Log);
@@ -239,8 +238,10 @@ public class ScreenTests
         using (TestGame game = Game("1003", null))
         {
             GameArchives.SaveGarde(MapTemplate.Tem("1002"), 3);
+            PlayerPrefs.SetFloat("DrawLength_1002", 12.5f);
             game.Start();
             game.Wait(1);
+            Assert.Equal(12.5f, GameArchives.GetMapDataCollect("1002", 0).DrawLength);
             string screen = game.Show();
             Assert.Contains("lb_starcount \"4/90\"", screen);
             Assert.Contains("tx_level \"Level 3\"", screen);
@@ -252,6 +253,8 @@ public class ScreenTests
             PlayerPrefs.SetString("GA-LastLoginDate", "2000-1-1");
             game.Start();
             Assert.Equal(2, GameArchives.LoginTimes);
+            GameArchives.SaveGarde(MapTemplate.Tem("1002"), 1);
+            Assert.Equal(12.5f, PlayerPrefs.GetFloat("DrawLength_1002"));
         }
     }
 
@@ -290,11 +293,14 @@ public class ScreenTests
         using (TestGame game = new TestGame())
         {
             WJUtils.InterstitialReady = ready;
-            GameArchives.s_last_show_ads_time = DateTime.Now.AddSeconds(-lastAdAgo);
             int calls = 0;
-            AdsManager.GameOverManage(MapTemplate.Tem(key), 2, () => calls++);
-            game.Wait(0.1f);
-            Assert.Equal(1, calls);
+            for (int i = 0; i < 2; i++)
+            {
+                GameArchives.s_last_show_ads_time = DateTime.Now.AddSeconds(-lastAdAgo);
+                AdsManager.GameOverManage(MapTemplate.Tem(key), 2, () => calls++);
+                game.Wait(0.1f);
+            }
+            Assert.Equal(2, calls);
             Assert.Equal(key == "1010", game.Logged("interstitial"));
             if (log != null) Assert.Contains(log, game.Log);
             else Assert.Null(GameArchives.NowMapTemplate);

@@ -419,6 +419,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
         public static int GetInt(string key, int def = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : def; }
+        public static float GetFloat(string key, float def = 0) { return Values.TryGetValue(key, out object v) && v is float f ? f : def; }
         public static string GetString(string key, string def = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : def; }
     }
 
