@@ -122,7 +122,7 @@ public class OpenFire : MonoBehaviour
             lis_Bullet[r].transform.position = Bullet.transform.position;
             lis_Bullet[r].gameObject.SetActive(true);
             // A reused ball's old velocity is cleared first, so each volley flies the new aim.
-            lis_Bullet[r].GetComponent<Rigidbody>().velocity = Vector3.zero;
+            lis_Bullet[r].sRigidbody.velocity = Vector3.zero;
             lis_Bullet[r].GetComponent<Rigidbody>().AddForce(Gunsight.forward * 100);
             yield return new WaitForSeconds(0.05f);
         }

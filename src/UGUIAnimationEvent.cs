@@ -79,9 +79,10 @@ public class UGUIAnimationEvent : MonoBehaviour
 
             for (int i = 0; i < clip.events.Length; i++)
             {
-                if (!Dic_AnimationEvent[clip].Exists(item => item.stringParameter == clip.events[i].stringParameter && item.functionName == clip.events[i].functionName && item.time == clip.events[i].time))
+                AnimationEvent evt = clip.events[i];
+                if (!Dic_AnimationEvent[clip].Exists(item => item.stringParameter == evt.stringParameter && item.functionName == evt.functionName && item.time == evt.time))
                 {
-                    LisFilter.Add(clip.events[i]);
+                    LisFilter.Add(evt);
                 }
             }
 

@@ -154,15 +154,14 @@ public class LevelTests
         int[] health = { 20, 21, 70, 71, 200, 201 };
         using (TestGame game = Level(Row(5, health.Select((h, i) => Cell(i * 2, h)).ToArray()), 1))
         {
-            string[] bands = All<CubeControl>().OrderBy(c => c.transform.position.x)
-                .Select(c => WJUtils.FindComponent<MeshRenderer>(c.gameObject, "mesh").material.name).ToArray();
-            Assert.Equal(new[] { "mesh_color_00", "mesh_color_01", "mesh_color_02", "mesh_color_03", "mesh_color_06", "mesh_color_07" }, bands);
             CubeControl[] cubes = All<CubeControl>().OrderBy(c => c.transform.position.x).ToArray();
+            Func<CubeControl, string> mesh = c => WJUtils.FindComponent<MeshRenderer>(c.gameObject, "mesh").material.name;
+            Assert.Equal(new[] { "mesh_color_00", "mesh_color_01", "mesh_color_02", "mesh_color_03", "mesh_color_06", "mesh_color_07" }, cubes.Select(mesh));
             cubes[0].ChangeHealth(-1);
             cubes[1].ChangeHealth(-1);
-            Assert.Equal(new[] { "mesh_color_00", "bruise" }, cubes.Take(2).Select(c => WJUtils.FindComponent<MeshRenderer>(c.gameObject, "mesh").material.name));
+            Assert.Equal(new[] { "mesh_color_00", "bruise" }, cubes.Take(2).Select(mesh));
             game.Wait(1);
-            Assert.Equal("mesh_color_00", WJUtils.FindComponent<MeshRenderer>(cubes[1].gameObject, "mesh").material.name);
+            Assert.Equal("mesh_color_00", mesh(cubes[1]));
         }
     }
 
