@@ -125,12 +125,12 @@ public class EditMapEditor : EffectWidget
         this.OnInputMax(mStar_Max.ToString());
 
         //方块选择
-		WJUtils.FindComponent<Button>(gameObject, "Model_00").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.None);});
-        WJUtils.FindComponent<Button>(gameObject, "Model_01").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.Square);});
-        WJUtils.FindComponent<Button>(gameObject, "Model_02").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.Triangle_Upper_Left);});
-        WJUtils.FindComponent<Button>(gameObject, "Model_03").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.Triangle_Upper_Right);});
-        WJUtils.FindComponent<Button>(gameObject, "Model_04").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.Triangle_Lower_Left);});
-        WJUtils.FindComponent<Button>(gameObject, "Model_05").onClick.AddListener(()=>{OnClickSelectType((CubeType)CubeType.Triangle_Lower_Right);});
+		WJUtils.FindComponent<Button>(gameObject, "Model_00").onClick.AddListener(()=>{OnClickSelectType(CubeType.None);});
+        WJUtils.FindComponent<Button>(gameObject, "Model_01").onClick.AddListener(()=>{OnClickSelectType(CubeType.Square);});
+        WJUtils.FindComponent<Button>(gameObject, "Model_02").onClick.AddListener(()=>{OnClickSelectType(CubeType.Triangle_Upper_Left);});
+        WJUtils.FindComponent<Button>(gameObject, "Model_03").onClick.AddListener(()=>{OnClickSelectType(CubeType.Triangle_Upper_Right);});
+        WJUtils.FindComponent<Button>(gameObject, "Model_04").onClick.AddListener(()=>{OnClickSelectType(CubeType.Triangle_Lower_Left);});
+        WJUtils.FindComponent<Button>(gameObject, "Model_05").onClick.AddListener(()=>{OnClickSelectType(CubeType.Triangle_Lower_Right);});
 
 		//两个按钮选择
 		Btn_Type = WJUtils.FindComponent<Button>(gameObject, "Btn_Type");
@@ -189,7 +189,7 @@ public class EditMapEditor : EffectWidget
 
                 // Leaving the boss view resets the brush to None, so the next click clears cells
                 // instead of placing a boss.
-                this.OnClickSelectType((CubeType)CubeType.None);
+                this.OnClickSelectType(CubeType.None);
                 break;
             case "Btn_Boss":
                 WJUtils.FindComponent<RectTransform>(this.Btn_Type.gameObject, "sp_select").gameObject.SetActive(false);
@@ -198,7 +198,7 @@ public class EditMapEditor : EffectWidget
                 this.View_SetBoss.gameObject.SetActive(true);
                 // Re-selecting Boss reloads the boss model for the previously chosen template, if
                 // any.
-                this.OnClickSelectType((CubeType)CubeType.Boss);
+                this.OnClickSelectType(CubeType.Boss);
                 break;
             case "Btn_Close":
                 // Closing only happens when a listener is set; without one the panel stays open.

@@ -16,10 +16,10 @@ public class HomeSettingPanel : EffectWidget
 	{
 		base.SuperOnAwake();
 		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(base.gameObject, "sp_top");
-		WJUtils.FindComponent<Button>(base.gameObject, "btn_comment").onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickComment));
-		WJUtils.FindComponent<Button>(base.gameObject, "btn_ranking").onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickRank));
-		WJUtils.FindComponent<Button>(base.gameObject, "btn_share").onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickShare));
-		WJUtils.FindComponent<Button>(base.gameObject, "btn_close").onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickClose));
+		WJUtils.FindComponent<Button>(base.gameObject, "btn_comment").onClick.AddListener(this.OnClickComment);
+		WJUtils.FindComponent<Button>(base.gameObject, "btn_ranking").onClick.AddListener(this.OnClickRank);
+		WJUtils.FindComponent<Button>(base.gameObject, "btn_share").onClick.AddListener(this.OnClickShare);
+		WJUtils.FindComponent<Button>(base.gameObject, "btn_close").onClick.AddListener(this.OnClickClose);
 		Button button = WJUtils.FindComponent<Button>(base.gameObject, "test");
 		button.gameObject.SetActive(false);
 		this.InitRestore();
@@ -40,16 +40,16 @@ public class HomeSettingPanel : EffectWidget
 		// Each of the three images is looked up again further down, so these first assignments are
 		// overwritten before use.
 		mSp_shock = WJUtils.FindComponent<Image>(base.gameObject, "btn_shock");
-		mSp_shock.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickShock));
+		mSp_shock.GetComponent<Button>().onClick.AddListener(this.OnClickShock);
 		// The sprite is chosen inverted: the "on" sprite shows while the effect flag is false, and
 		// the "off" sprite while it is true. The same mapping is used in the click handlers, so
 		// change both together.
 		mSp_shock.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, (!Common.IsHaveShockEffect) ? "btn_shock_on_02" : "btn_shock_off_02");
 		mSp_sound = WJUtils.FindComponent<Image>(base.gameObject, "btn_sound");
-		mSp_sound.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickSound));
+		mSp_sound.GetComponent<Button>().onClick.AddListener(this.OnClickSound);
 		mSp_sound.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, (!Common.IsHaveSoundEffect) ? "btn_sound_on_02" : "btn_sound_off_02");
 		mSp_music = WJUtils.FindComponent<Image>(base.gameObject, "btn_music");
-		mSp_music.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickMusic));
+		mSp_music.GetComponent<Button>().onClick.AddListener(this.OnClickMusic);
 		mSp_music.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, (!WJSound2D.MuteBackground) ? "btn_music_on_02" : "btn_music_off_02");
 	}
 

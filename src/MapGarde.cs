@@ -90,13 +90,13 @@ public class MapGarde : MonoBehaviour
 		this.mSp_Boss.gameObject.SetActive(this.mMapTemplate.IsBossMap);
 		if (this.mGarde == -1)
 		{
-			this.mSelect.onClick.AddListener(new UnityEngine.Events.UnityAction(this.LockMap));
+			this.mSelect.onClick.AddListener(this.LockMap);
 			this.mBg_Nogarde.gameObject.SetActive(true);
 			this.mBg_Garde.gameObject.SetActive(false);
 		}
 		else
 		{
-			this.mSelect.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SelectMap));
+			this.mSelect.onClick.AddListener(this.SelectMap);
 			this.mBg_Nogarde.gameObject.SetActive(false);
 			this.mBg_Garde.gameObject.SetActive(true);
 		}

@@ -52,13 +52,13 @@ public class MapListPanel : EffectWidget
 		// Null entries are removed here, so list indices no longer line up with the indices in
 		// MapTemplate.Lis().
 		this.lis_MapTemplate.RemoveAll((MapTemplate temp) => temp.IsNull);
-		this.mListView.ED_UpdateItem += new ListScrollRect.EventUpdateItem(this.UpdateItemInfo);
-		this.mListView.ListViewTranCount(this.lis_MapTemplate.Count, new Func<int, int, Transform>(this.InstantiateItem), 0, null);
+		this.mListView.ED_UpdateItem += this.UpdateItemInfo;
+		this.mListView.ListViewTranCount(this.lis_MapTemplate.Count, this.InstantiateItem, 0, null);
 	}
 
 	private void InitBoss()
 	{
-		WJUtils.FindComponent<Button>(base.gameObject, "btn_home").onClick.AddListener(new UnityEngine.Events.UnityAction(this.BackHome));
+		WJUtils.FindComponent<Button>(base.gameObject, "btn_home").onClick.AddListener(this.BackHome);
 		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(base.gameObject, "modelBoss");
 		lis_BossTemplate = BossTemplate.Lis();
 		for (int i = 0; i < lis_BossTemplate.Count; i++)
@@ -126,7 +126,7 @@ public class MapListPanel : EffectWidget
 		}
 		RectTransform mapGardeModel = UnityEngine.Object.Instantiate(this.mGardeModel, this.mListView.transform);
 		mapGardeModel.gameObject.SetActive(true);
-		MapGarde mapGarde = MapGarde.Create(temp, mapGardeModel, new ED_1Param<MapTemplate>(this.SelectMap));
+		MapGarde mapGarde = MapGarde.Create(temp, mapGardeModel, this.SelectMap);
 		mapGarde.name = modelIndex + string.Empty;
 		// Each model index may be created only once, because Dictionary.Add throws on a duplicate
 		// key.
@@ -158,24 +158,24 @@ public class MapListPanel : EffectWidget
 
 	private void BackHome()
 	{
-		base.BlankCutScreenDestroy(new ED_Void(() => {
+		base.BlankCutScreenDestroy(() => {
 			// The old MapBuilder is destroyed before the next screen is created, so two builders
 			// never exist at once.
 			sMapBuilder.DirectDestroy();
 			PanelManager.Create<HomePanel>("UI/Prefab/HomePanel", GameObject.Find("Canvas"), null, PanelManager.CloseType.CutScreen, 0.9f, Ease.InOutSine, null, 0f);
-		}), 0.9f, Ease.Linear, 0f);
+		}, 0.9f, Ease.Linear, 0f);
 	}
 
 	private void SelectMap(MapTemplate temp)
 	{
-		base.BlankCutScreenDestroy(new ED_Void(() => {
+		base.BlankCutScreenDestroy(() => {
 			sMapBuilder.DirectDestroy();
 			PanelManager.Create<MapBuilder>("UI/Prefab/MapBuilder", GameObject.Find("Canvas"), delegate(MapBuilder render)
 			{
 				render.StartGameType = 2;
 				render.mMapTemplate = temp;
 			}, PanelManager.CloseType.CutScreen, 0.9f, Ease.InOutSine, null, 0f);
-		}), 0.9f, Ease.Linear, 0f);
+		}, 0.9f, Ease.Linear, 0f);
 	}
 
 	private void SelectBoss(string tempKey)
