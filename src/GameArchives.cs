@@ -334,7 +334,7 @@ public class GameArchives
                         // In this build branch every level is loaded, with grade 0 for unsaved
                         // ones, so all levels count as unlocked.
                         int Grade = PlayerPrefs.GetInt(value[index].key, -1);
-                        int playcoutn = 0;
+                        int playCount = 0;
                         float drawL = 0;
                         int pass = 0;
                         int three=0;
@@ -344,12 +344,12 @@ public class GameArchives
                         }
                         else
                         {
-                            playcoutn = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
+                            playCount = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
                             drawL = PlayerPrefs.GetFloat("DrawLength_" + value[index].key, 0);
                             pass = PlayerPrefs.GetInt("Pass_" + value[index].key, 0);
                             three = PlayerPrefs.GetInt("ThreeStarPass_" + value[index].key, 0);
                         }
-                        MapDataCollect collect = new MapDataCollect(Grade,   drawL, playcoutn,pass,three);
+                        MapDataCollect collect = new MapDataCollect(Grade,   drawL, playCount,pass,three);
                         if (Dic_MapDataCollect.ContainsKey(sequence))
                         {
                             Dic_MapDataCollect[sequence].Add(value[index].key, collect);
@@ -370,11 +370,11 @@ public class GameArchives
                             {
                                 islock = true;
                             }
-                            int playcoutn = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
+                            int playCount = PlayerPrefs.GetInt("PlayCount_" + value[index].key, 0);
                             float drawL = PlayerPrefs.GetFloat("DrawLength_" + value[index].key, 0);
                             int pass = PlayerPrefs.GetInt("Pass_" + value[index].key, 0);
                             int three = PlayerPrefs.GetInt("ThreeStarPass_" + value[index].key, 0);
-                            MapDataCollect collect = new MapDataCollect(Grade, drawL, playcoutn, pass, three);
+                            MapDataCollect collect = new MapDataCollect(Grade, drawL, playCount, pass, three);
                             if (Dic_MapDataCollect.ContainsKey(sequence))
                             {
                                 Dic_MapDataCollect[sequence].Add(value[index].key, collect);

@@ -15,7 +15,6 @@ public class HomeSettingPanel : EffectWidget
 	protected override void SuperOnAwake()
 	{
 		base.SuperOnAwake();
-		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(base.gameObject, "sp_top");
 		WJUtils.FindComponent<Button>(base.gameObject, "btn_comment").onClick.AddListener(this.OnClickComment);
 		WJUtils.FindComponent<Button>(base.gameObject, "btn_ranking").onClick.AddListener(this.OnClickRank);
 		WJUtils.FindComponent<Button>(base.gameObject, "btn_share").onClick.AddListener(this.OnClickShare);
@@ -102,21 +101,21 @@ public class HomeSettingPanel : EffectWidget
 		// the panel invisible.
 		CanvasGroup canvasGroup = base.gameObject.GetComponent<CanvasGroup>();
 		canvasGroup.alpha = 0f;
-		RectTransform rectTransform = GameObject.Find("Canvas").GetComponent<RectTransform>();
-		string text = Application.persistentDataPath + "/_lastSnapShoot.png";
+		RectTransform canvasRect = GameObject.Find("Canvas").GetComponent<RectTransform>();
+		string path = Application.persistentDataPath + "/_lastSnapShoot.png";
 		// Any previous capture at this path is deleted first so the share always uses the newly
 		// written file.
-		if (File.Exists(text))
+		if (File.Exists(path))
 		{
-			File.Delete(text);
+			File.Delete(path);
 		}
 		// The capture size comes from the "Canvas" root's sizeDelta, truncated to whole pixels.
-		Texture2D texture2D = Common.Snapshoot(Camera.main, (int)rectTransform.sizeDelta.x, (int)rectTransform.sizeDelta.y);
-		File.WriteAllBytes(text, texture2D.EncodeToPNG());
+		Texture2D texture2D = Common.Snapshoot(Camera.main, (int)canvasRect.sizeDelta.x, (int)canvasRect.sizeDelta.y);
+		File.WriteAllBytes(path, texture2D.EncodeToPNG());
 		// The texture is destroyed once its PNG bytes are on disk, because only the file path is
 		// passed on.
 		UnityEngine.Object.Destroy(texture2D);
-		NCUtils.ShareMore(StringsTemplate.Tem("@1008").text, "market://details?id=com.lanvirex.shotit", text);
+		NCUtils.ShareMore(StringsTemplate.Tem("@1008").text, "market://details?id=com.lanvirex.shotit", path);
 		canvasGroup.alpha = 1f;
 	}
 

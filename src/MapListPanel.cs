@@ -40,9 +40,8 @@ public class MapListPanel : EffectWidget
 
 	private void InitUI()
 	{
-		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(base.gameObject, "Scroll View");
-		RectTransform rectTransform2 = WJUtils.FindComponent<RectTransform>(base.gameObject, "sp_top");
-		StarPanel starPanel = StarPanel.Create(rectTransform2.gameObject);
+		RectTransform spTop = WJUtils.FindComponent<RectTransform>(base.gameObject, "sp_top");
+		StarPanel.Create(spTop.gameObject);
 		this.mScrollRect = WJUtils.FindComponent<ScrollRect>(base.gameObject, "Scroll View");
 		this.mListView = WJUtils.FindComponent<ListScrollRect>(base.gameObject, "Content");
 		this.mContent = WJUtils.FindComponent<RectTransform>(base.gameObject, "Content");
@@ -59,25 +58,25 @@ public class MapListPanel : EffectWidget
 	private void InitBoss()
 	{
 		WJUtils.FindComponent<Button>(base.gameObject, "btn_home").onClick.AddListener(this.BackHome);
-		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(base.gameObject, "modelBoss");
+		RectTransform modelBoss = WJUtils.FindComponent<RectTransform>(base.gameObject, "modelBoss");
 		lis_BossTemplate = BossTemplate.Lis();
 		for (int i = 0; i < lis_BossTemplate.Count; i++)
 		{
-			RectTransform rectTransform2 = UnityEngine.Object.Instantiate<RectTransform>(rectTransform, rectTransform.transform.parent);
-			rectTransform2.gameObject.SetActive(true);
-			rectTransform2.name = lis_BossTemplate[i].key;
-			Image image = WJUtils.FindComponent<Image>(rectTransform2.gameObject, "Image");
+			RectTransform bossButton = UnityEngine.Object.Instantiate(modelBoss, modelBoss.transform.parent);
+			bossButton.gameObject.SetActive(true);
+			bossButton.name = lis_BossTemplate[i].key;
+			Image image = WJUtils.FindComponent<Image>(bossButton.gameObject, "Image");
 			if (GameArchives.IsUnLockBoss(lis_BossTemplate[i].key))
 			{
 				image.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, lis_BossTemplate[i].IconName);
 				if (GameArchives.SelectBossTempKey == lis_BossTemplate[i].key)
 				{
 					// The selected boss's button is enlarged by mScale (1.4), as in SelectBoss.
-					rectTransform2.transform.localScale = Vector3.one * mScale;
+					bossButton.transform.localScale = Vector3.one * mScale;
 				}
 				else
 				{
-					rectTransform2.transform.localScale = Vector3.one;
+					bossButton.transform.localScale = Vector3.one;
 				}
 			}
 			else
@@ -85,26 +84,26 @@ public class MapListPanel : EffectWidget
 				image.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, lis_BossTemplate[i].NoIconName);
 			}
 			string bossKey = lis_BossTemplate[i].key;
-			rectTransform2.GetComponent<Button>().onClick.AddListener(() => SelectBoss(bossKey));
-			lis_BossButton.Add(rectTransform2);
+			bossButton.GetComponent<Button>().onClick.AddListener(() => SelectBoss(bossKey));
+			lis_BossButton.Add(bossButton);
 		}
 	}
 
 	private void ContentToMaxMap()
 	{
-		float y = mContent.rect.height - mScrollRect.GetComponent<RectTransform>().rect.height;
-		float y2 = this.mListView.GetAnchoredPositionByDataIndex(this.mMapGardeDataIndex).y;
+		float maxY = mContent.rect.height - mScrollRect.GetComponent<RectTransform>().rect.height;
+		float targetY = this.mListView.GetAnchoredPositionByDataIndex(this.mMapGardeDataIndex).y;
 		// The target offset is clamped so it never passes the scrollable range, which is the
 		// content height minus the viewport height.
-		y2 = ((this.mContent.anchoredPosition.y - y2 <= y) ? (this.mContent.anchoredPosition.y - y2) : y);
+		targetY = ((this.mContent.anchoredPosition.y - targetY <= maxY) ? (this.mContent.anchoredPosition.y - targetY) : maxY);
 		// The content first jumps to one viewport height short of the target, never below 0, so
 		// the tween scrolls at most about one screen.
-		float endValue = (y2 - this.mScrollRect.GetComponent<RectTransform>().rect.height >= 0f) ? (y2 - this.mScrollRect.GetComponent<RectTransform>().rect.height) : 0f;
-		this.mContent.anchoredPosition = new Vector2(this.mContent.anchoredPosition.x, endValue);
+		float startY = (targetY - this.mScrollRect.GetComponent<RectTransform>().rect.height >= 0f) ? (targetY - this.mScrollRect.GetComponent<RectTransform>().rect.height) : 0f;
+		this.mContent.anchoredPosition = new Vector2(this.mContent.anchoredPosition.x, startY);
 		DOTween.To(() => this.mContent.anchoredPosition.y, delegate(float a)
 		{
 			this.mContent.anchoredPosition = new Vector2(this.mContent.anchoredPosition.x, a);
-		}, y2, 1f).SetEase(Ease.InOutCubic).OnComplete(delegate
+		}, targetY, 1f).SetEase(Ease.InOutCubic).OnComplete(delegate
 		{
 			// Items are refreshed only after the tween ends, so rows revealed during the scroll
 			// may show stale data until then.

@@ -38,7 +38,7 @@ public class MapResult : EffectWidget
 		WJUtils.FindComponent<Button>(this.gameObject, "btn_restart").onClick.AddListener(this.OnClickRestart);
 		WJUtils.FindComponent<Button>(this.gameObject, "btn_back").onClick.AddListener(this.OnClickBack);
 		RectTransform rectTransform = WJUtils.FindComponent<RectTransform>(this.gameObject, "sp_top");
-		StarPanel starPanel = StarPanel.Create(rectTransform.gameObject);
+		StarPanel.Create(rectTransform.gameObject);
 		this.mPanelCanvasGroup = WJUtils.FindComponent<CanvasGroup>(this.gameObject, "Panel");
 		UGUIAnimationEvent uguianimationEvent = WJUtils.FindComponent<UGUIAnimationEvent>(this.gameObject, "Panel");
 		uguianimationEvent.SetCallBackEvent("PlayStarTween", this.PlayStarTween);
@@ -127,15 +127,15 @@ public class MapResult : EffectWidget
 				{
 					// The background counter cycles 1 through 5 and then 0; after 5 it wraps to 0.
 					// The value is stored before the "bg_game_" sprite is looked up.
-					int @int = PlayerPrefs.GetInt("GameBackGroudNum", 0) + 1;
-					if(@int>5)
+					int backgroundNum = PlayerPrefs.GetInt("GameBackGroudNum", 0) + 1;
+					if(backgroundNum>5)
 					{
-						@int = 0;
+						backgroundNum = 0;
 					}
-					PlayerPrefs.SetInt("GameBackGroudNum", @int);
+					PlayerPrefs.SetInt("GameBackGroudNum", backgroundNum);
 					if (GameArchives.sSpriteRenderer != null)
 					{
-						GameArchives.sSpriteRenderer.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, "bg_game_" + @int);
+						GameArchives.sSpriteRenderer.sprite = UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, "bg_game_" + backgroundNum);
 					}
 					this.sMapBuilder.DirectDestroy();
 					PanelManager.Create<MapBuilder>("UI/Prefab/MapBuilder", GameObject.Find("Canvas"), delegate(MapBuilder render)

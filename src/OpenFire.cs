@@ -86,7 +86,7 @@ public class OpenFire : MonoBehaviour
         {
        // Called on every release, so a second release before the first volley ends starts another
        // coroutine over the same pooled balls.
-       StartCoroutine(WaitAndPrint(0.1f));
+       StartCoroutine(LaunchBullets(0.1f));
         }
 
         if (Input.GetKeyDown("z"))
@@ -115,7 +115,7 @@ public class OpenFire : MonoBehaviour
     /// Launches the balls one by one 0.05 s apart from the template ball's position; the waitTime
     /// argument is never read.
     /// </summary>
-    IEnumerator WaitAndPrint(float waitTime)
+    IEnumerator LaunchBullets(float waitTime)
     {
         for (var r = 0; r < lis_Bullet.Count; r++)
         {

@@ -11,7 +11,6 @@ public class UGUITools
     {
         Vector2 V_ScreenPos = Camera.main.WorldToScreenPoint(worldObj.position);
         Vector2 vecpos;
-        vecpos = new Vector2();
         // The canvas camera should be null for a Screen Space Overlay canvas.
         RectTransformUtility.ScreenPointToLocalPointInRectangle(uiObj, V_ScreenPos, theCanvas.worldCamera, out vecpos);
         return vecpos;
