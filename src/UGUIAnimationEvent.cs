@@ -77,9 +77,9 @@ public class UGUIAnimationEvent : MonoBehaviour
         {
             List<AnimationEvent> LisFilter = new List<AnimationEvent>();
 
-            for (int i = 0; i < clip.events.Length; i++)
+            // The events getter copies the clip's array, so it is read once.
+            foreach (AnimationEvent evt in clip.events)
             {
-                AnimationEvent evt = clip.events[i];
                 if (!Dic_AnimationEvent[clip].Exists(item => item.stringParameter == evt.stringParameter && item.functionName == evt.functionName && item.time == evt.time))
                 {
                     LisFilter.Add(evt);
